@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using EvmeTo;
 
-public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, LeaderBoard.ILeaderBoardListener
+public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, LeaderBoard.ILeaderBoardListener, GameOver.IGameOverListener
 {
 
     public bool isPause = false;
@@ -59,6 +59,7 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
     int avt;
     int hi_score;
     public LeaderBoard leaderBoard;
+    public GameOver gameOverPanel;
     /// <summary>
     /// Keeps only the first BlockLayer as the shared instance; a later copy destroys its own
     /// GameObject but still runs the rest of Awake in that frame.
@@ -125,6 +126,7 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
     {
         bInputField.addInputFieldListener(this);
         leaderBoard.addLeaderBoardListener(this);
+        gameOverPanel.addGameOverListener(this);
         blocks = new List<BlockNew>();
         // This array is replaced on the next line by the one create_cells returns.
         cells = new Cell[Data.col_row, Data.col_row];

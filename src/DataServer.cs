@@ -7,7 +7,7 @@ public class DataServer : MonoBehaviour
 {
     string gameName;
 
-    const string link = "http://203.0.113.1/scoreapi/public/";
+    public string link = "http://203.0.113.1/scoreapi/public/";
     const string get_send_score = "get_send_score";
     public string text;
     private void Awake()

@@ -32,7 +32,10 @@ public class HiScore : MonoBehaviour {
 
     public void setAvt(int idAvt)
     {
-        // idAvt must be a valid index into BlockLayer's avatars.
-        avt.sprite = BlockLayer.instance.avatars[idAvt];
+        // idAvt must be a valid index into BlockLayer's avatars; Home has none and keeps the sprite.
+        if (BlockLayer.instance)
+        {
+            avt.sprite = BlockLayer.instance.avatars[idAvt];
+        }
     }
 }

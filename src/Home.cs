@@ -31,6 +31,7 @@ public class Home : MonoBehaviour, SettingLayer.ISettingLayerListener, BInputFie
         }
         Screen.fullScreen = false;
         bInputField.addInputFieldListener(this);
+        settingLayer.setSettingLayerListener(this);
         // Writes the stored name back, or an empty string, so the "Name" key always exists.
         PlayerPrefs.SetString("Name", PlayerPrefs.GetString("Name", string.Empty));
         if (PlayerPrefs.GetString("Name") == string.Empty)

@@ -17,7 +17,7 @@ public class LeaderBoard : MonoBehaviour
     public RectTransform Frame;
     private int numCoefficient;
     private string gameName;
-    private const string link = "http://203.0.113.10/studio/scoreapp/public/";
+    public string link = "http://203.0.113.10/studio/scoreapp/public/";
     private const string get_send_score = "get_send_score";
     public GameObject loadingObject;
     public GameObject noti;
@@ -56,7 +56,8 @@ public class LeaderBoard : MonoBehaviour
         loadingObject.SetActive(true);
         if (!isRestart)
         {
-            if (BlockLayer.instance.dataServer.text == string.Empty)
+            // Home has no BlockLayer and so no cached text.
+            if (!BlockLayer.instance || BlockLayer.instance.dataServer.text == string.Empty)
             {
                 StartCoroutine(SendGETRequest());
             }

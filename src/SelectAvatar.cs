@@ -19,7 +19,7 @@ public class SelectAvatar : MonoBehaviour {
     {
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            if (Data.idPopup == 3)
+            if (Data.idPopup == 4)
             {
                 Hide();
             }

@@ -74,7 +74,11 @@ public class SettingLayer : MonoBehaviour
     /// </summary>
     public void Hide()
     {
-        BlockLayer.instance.isPause = false;
+        // Home has no BlockLayer to unpause.
+        if (BlockLayer.instance)
+        {
+            BlockLayer.instance.isPause = false;
+        }
         pauI.transform.DOMoveY(7f, 0.3f);
         btnPlay.transform.DOMoveX(5f, 0.3f);
         btnRe.transform.DOMoveX(-5f, 0.3f);
@@ -112,8 +116,15 @@ public class SettingLayer : MonoBehaviour
                 {
                     AdmobController.instance.ShowInterstitial();
                     // The saved board is cleared before reloading, so the restart begins from an
-                    // empty map.
-                    BlockLayer.instance.ClearDataMap();
+                    // empty map; Home has no BlockLayer, so only the resume flag goes there.
+                    if (BlockLayer.instance)
+                    {
+                        BlockLayer.instance.ClearDataMap();
+                    }
+                    else
+                    {
+                        PlayerPrefs.DeleteKey("Score_cur");
+                    }
                     SceneManager.LoadScene("GameScreen");
                 });
                 break;
@@ -121,14 +132,20 @@ public class SettingLayer : MonoBehaviour
                 Hide();
                 DOVirtual.DelayedCall(0.3f, () =>
                 {
-                    BlockLayer.instance.SettingLayer_ShowLeaderBoard();
+                    if (settingLayerListener != null)
+                    {
+                        settingLayerListener.SettingLayer_ShowLeaderBoard();
+                    }
                 });
                 break;
             case 3:
                 // Only the sound button changes state without hiding the panel.
                 isAudio = !isAudio;
                 pkButtons.gameObject.GetComponent<Image>().sprite = audioSprites[isAudio ? 0 : 1];
-                BlockLayer.instance.SettingLayer_ChangeAudioSetting(isAudio);
+                if (settingLayerListener != null)
+                {
+                    settingLayerListener.SettingLayer_ChangeAudioSetting(isAudio);
+                }
                 break;
             case 4:
                 DOVirtual.DelayedCall(0.3f, () =>

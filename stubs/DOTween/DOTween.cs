@@ -134,6 +134,8 @@ namespace DG.Tweening
         {
             if (!runner)
             {
+                // A lost runner means the old world is gone (Host.Reset): its tweens go with it.
+                live.Clear();
                 GameObject go = new GameObject("[DOTween]");
                 UnityEngine.Object.DontDestroyOnLoad(go);
                 runner = go.AddComponent<Runner>();
