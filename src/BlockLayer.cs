@@ -866,11 +866,10 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
                                 cells[i, j].gameObject.SetActive(false);
                             }
                         }
+                        // Starts once the lid has closed and isNewBest is known, so a new best
+                        // gets its screen.
+                        StartCoroutine(showGameOver(0, best));
                     });
-                    // Starts as soon as the lid lands, in the same frame and before the scale
-                    // tween below it sets isNewBest, so the new-best screen appears only if the
-                    // flag was already set.
-                    StartCoroutine(showGameOver(0, best));
                 });
                 UpTop();
                 OutBlock();
