@@ -112,6 +112,8 @@ public static class Player
             s.Append('\n');
         }
         foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>()) s.Append(t.name + ": " + t.text + "\n");
+        foreach (Image image in UnityEngine.Object.FindObjectsOfType<Image>())
+            if (image.sprite != null) s.Append(image.name + ": [" + image.sprite.name + "]\n");
         foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType<TextMesh>())
             if (t.text != "") s.Append(t.name + ": " + t.text + "\n");
         List<string> clickable = new List<string>();

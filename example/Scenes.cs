@@ -270,7 +270,7 @@ public static class Scenes
         settingInLid.SetActive(false);
         GameObject bracket = bl.settingInBracket = Obj("settingInBracket", settingInLid, -7);
         bracket.SetActive(false);
-        string[] settingNames = { "Sound", "Music", "Resume", "Replay", "Website", "Leaderboard", "RateUs" };
+        string[] settingNames = { "image_button_sound", "image_button_music", "Resume", "Replay", "Website", "Leaderboard", "RateUs" };
         for (int i = 0; i < settingNames.Length; i++)
         {
             GameObject button = Obj(settingNames[i], bracket, 0, 2 - i);
