@@ -59,7 +59,6 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         public Vector2 offset { get; set; }
-        public Vector2 size { get; set; } = new Vector2(1, 1);
     }
 
     public class Collision2D
@@ -70,13 +69,11 @@ namespace UnityEngine
 
     public struct ParticleCollisionEvent
     {
-        public Vector3 intersection;
     }
 
     public class ParticleSystem : Component
     {
         bool collisionEnabled = true;
-        [NonSerialized] List<ParticleCollisionEvent> events = new List<ParticleCollisionEvent>();
 
         public struct CollisionModule
         {
@@ -90,8 +87,7 @@ namespace UnityEngine
         public int GetCollisionEvents(GameObject go, List<ParticleCollisionEvent> collisionEvents)
         {
             collisionEvents.Clear();
-            collisionEvents.AddRange(events);
-            return collisionEvents.Count;
+            return 0;
         }
     }
 

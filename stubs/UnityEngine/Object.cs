@@ -82,7 +82,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get; internal set; }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return active; } }
 
         public bool activeInHierarchy
@@ -199,7 +198,6 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get { return m_localEulerAngles; } set { m_localEulerAngles = value; } }
         // Parent rotation is left out: the game rotates only leaves.
         public Vector3 eulerAngles { get { return m_localEulerAngles; } set { m_localEulerAngles = value; } }
-        public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
 
         public Transform root { get { return ReferenceEquals(m_parent, null) ? this : m_parent.root; } }

@@ -91,7 +91,6 @@ namespace UnityEngine
 
         public string text { get; private set; } = "";
         public string error { get; private set; }
-        public bool isDone { get { return task.IsCompleted; } }
 
         public WWW(string url) { task = Fetch(url); }
 
