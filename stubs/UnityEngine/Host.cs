@@ -77,12 +77,8 @@ namespace UnityEngine
             foreach (GameObject go in objects.ToArray())
             {
                 if (!go.activeInHierarchy) continue;
-                foreach (Component c in go.components.ToArray())
-                    if (c is MonoBehaviour mb && mb.enabled)
-                    {
-                        Awaken(mb);
-                        live.Add(mb);
-                    }
+                foreach (Component c in go.components)
+                    if (c is MonoBehaviour mb && mb.enabled) live.Add(mb);
             }
             foreach (MonoBehaviour mb in live)
             {

@@ -60,7 +60,12 @@ namespace UnityEngine
             Data.strings.Remove(key);
         }
 
-        public static void Save() { File.WriteAllText(file ?? "playerprefs.json", JsonSerializer.Serialize(Data)); }
+        public static void Save()
+        {
+            // Data first: on a first use it loads the store and sets the file.
+            string json = JsonSerializer.Serialize(Data);
+            File.WriteAllText(file, json);
+        }
     }
 
     public static class JsonUtility
