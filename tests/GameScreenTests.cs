@@ -79,8 +79,7 @@ public class GameScreenTests : GameTest
     [Fact]
     public void GameOver_SavesTheNewBestWithItsBannerCountsUpAndShowsTheRanksAround()
     {
-        Resume(Stuck, 100, (-2, 0), (0, 3));
-        Drag(0, 0, 0);
+        PlaceTheLastFit(100);
         Host.Run(4);
         Assert.True(Active("highScoreUI"));
         Assert.True(Active("lid"));
@@ -97,8 +96,7 @@ public class GameScreenTests : GameTest
     [Fact]
     public void SaveMe_WatchingTheVideoClearsTheTopLeftQuarterAndPlayGoesOn()
     {
-        BlockLayer bl = Resume(Stuck, 1600, (-2, 0), (0, 3));
-        Drag(0, 0, 0);
+        BlockLayer bl = PlaceTheLastFit(1600);
         Host.Run(1);
         Assert.True(Active("viewVideo"));
         Click("Watch");
@@ -221,8 +219,7 @@ public class GameScreenTests : GameTest
     [Fact]
     public void RestartFromTheGameOverLid_StartsANewGame()
     {
-        Resume(Stuck, 100, (-2, 0), (0, 3));
-        Drag(0, 0, 0);
+        PlaceTheLastFit(100);
         Host.Run(10);
         Click("OverRestart");
         Host.Run(2);
@@ -235,8 +232,7 @@ public class GameScreenTests : GameTest
     public void GameOverPanel_RatePromptOnTheFifthScreenAndItsButtons()
     {
         PlayerPrefs.SetInt("ClickRateCount", 4);
-        Resume(Stuck, 100, (-2, 0), (0, 3));
-        Drag(0, 0, 0);
+        PlaceTheLastFit(100);
         Host.Run(10);
         Assert.True(Active("rate"));
         Click("RateStore");

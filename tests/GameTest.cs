@@ -107,6 +107,15 @@ public abstract class GameTest : IDisposable
 
     protected static JsonElement Rank(string device, int score, string name) { return JsonDocument.Parse(Send(device, score, name)).RootElement; }
 
+    // Resumes the Stuck board with a single and the 3x3 square in hand and drops the single on
+    // (0, 0): after it nothing fits.
+    protected static BlockLayer PlaceTheLastFit(int score)
+    {
+        BlockLayer bl = Resume(Stuck, score, (-2, 0), (0, 3));
+        Drag(0, 0, 0);
+        return bl;
+    }
+
     // Every row and column keeps a hole after a single fills (0, 0), and nothing bigger than a
     // horizontal or vertical pair ever fits.
     protected static readonly string[] Stuck =

@@ -62,8 +62,7 @@ public class RuleTests : GameTest
     [Fact]
     public void DecliningTheVideoEndsTheGame()
     {
-        Resume(Stuck, 1600, (-2, 0), (0, 3));
-        Drag(0, 0, 0);
+        PlaceTheLastFit(1600);
         Host.Run(1);
         Click("NoThanks");
         Host.Run(3);
