@@ -310,6 +310,7 @@ public static class Scenes
         gameOver.rate.SetActive(false);
         Clickable(Obj("RateClose", gameOver.rate), () => gameOver.OnClick(2));
         Clickable(Obj("RateStore", gameOver.rate), () => gameOver.OnClick(5));
+        panel.SetActive(false);
 
         bl.Loading = Ui("Loading", canvas);
         bl.loadBar = Ui<Image>("loadBar", bl.Loading);

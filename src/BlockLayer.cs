@@ -1502,6 +1502,7 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
         gameObject.SetActive(true);
         DOTween.To(() => NumberScore, x => NumberScore = x, score, 2);
         DOTween.To(() => NumberBest, x => NumberBest = x, best, 2.5f);
+        gameOverPanel.show(score, best);
     }
 
     private void SetNumber(int x)

@@ -232,8 +232,11 @@ public class GameScreenTests : GameTest
     public void GameOverPanel_RatePromptOnTheFifthScreenAndItsButtons()
     {
         PlayerPrefs.SetInt("ClickRateCount", 4);
-        PlaceTheLastFit(100);
+        BlockLayer bl = PlaceTheLastFit(100);
         Host.Run(10);
+        Assert.Equal(bl.txtScore.GetComponent<TextMesh>().text, bl.gameOverPanel.Txtscore.text);
+        Assert.Equal(bl.txtHighScore.GetComponent<TextMesh>().text, bl.gameOverPanel.TxtHigh.text);
+        Assert.Equal("102", bl.gameOverPanel.TxtHigh.text);
         Assert.True(Active("rate"));
         Click("RateStore");
         Assert.Equal(1, PlayerPrefs.GetInt("ClickRate"));

@@ -85,6 +85,7 @@ public class RuleTests : GameTest
         bl.lid.SetActive(true);
         bl.gameOverInLid.SetActive(true);
         bl.gameOverInBraket.SetActive(true);
+        bl.gameOverPanel.gameObject.SetActive(true);
         Host.Step();
         Assert.Equal(shown, Active("rate"));
         Assert.Equal(shown ? 0 : count + 1, PlayerPrefs.GetInt("ClickRateCount"));
