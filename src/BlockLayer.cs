@@ -154,7 +154,7 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
             });
         }
         hi_score = PlayerPrefs.GetInt("BEST", 0);
-        TxtHighScore.text = hi_score.ToString();
+        HighNumber = hi_score;
         Data.idSelectAvatar = PlayerPrefs.GetInt(Data.key_idSelectAvatar, 0);
         UpdateAvatar(false);
         // Every five seconds background music is restarted if it stopped while music is on, unless
@@ -272,12 +272,12 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
                 do
                 {
                     // Higher scores unlock more piece ids: 0-11 below 3000, 0-12 up to 5000, 0-13
-                    // above. A score of exactly 3000 falls to the last branch.
+                    // above.
                     if (m_score < 3000)
                     {
                         id_tem = Random.Range(0, 12);
                     }
-                    else if (3000 < m_score && m_score < 5000)
+                    else if (3000 <= m_score && m_score < 5000)
                     {
                         id_tem = Random.Range(0, 13);
                     }
@@ -295,7 +295,7 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
                     {
                         id_tem = Random.Range(0, 12);
                     }
-                    else if (3000 < m_score && m_score < 5000)
+                    else if (3000 <= m_score && m_score < 5000)
                     {
                         id_tem = Random.Range(0, 13);
                     }
@@ -485,22 +485,18 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
         set
         {
             num = value;
-            // The label shows the tweened value plus one.
-            Txtscore.text = (num + 1).ToString();
+            Txtscore.text = num.ToString();
         }
     }
 
-    /// <summary>
-    /// This shares its backing field with Number, so score and best tweens that run together
-    /// overwrite each other's value.
-    /// </summary>
+    private int numHigh;
     public int HighNumber
     {
-        get { return num; }
+        get { return numHigh; }
         set
         {
-            num = value;
-            TxtHighScore.text = (num + 1).ToString();
+            numHigh = value;
+            TxtHighScore.text = numHigh.ToString();
         }
     }
 
@@ -586,11 +582,9 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
             }
         }
         PlayerPrefs.SetInt("Score_cur", m_score);
-        // PlayerPrefs.Save runs before MapData is set, so the map string is written to disk only
-        // on a later save or a normal quit.
-        PlayerPrefs.Save();
         string rs = JsonUtility.ToJson(list, true);
         PlayerPrefs.SetString("MapData", rs);
+        PlayerPrefs.Save();
     }
 
     /// <summary>
@@ -931,6 +925,7 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
     public void SaveMe()
     {
         isPause = false;
+        isOffBgMusic = false;
         viewVideo.SetActive(false);
         DOVirtual.DelayedCall(1.5f, () =>
         {
@@ -1472,8 +1467,7 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
         set
         {
             numScore = value;
-            // The score screen also shows the tweened value plus one.
-            txtScore.setText((numScore + 1).ToString());
+            txtScore.setText(numScore.ToString());
             txtScore.Build();
         }
     }
@@ -1484,7 +1478,7 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
         set
         {
             numBest = value;
-            txtHighScore.setText((numBest + 1).ToString());
+            txtHighScore.setText(numBest.ToString());
             txtHighScore.Build();
         }
     }

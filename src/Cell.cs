@@ -60,6 +60,7 @@ public class Cell : MonoBehaviour
                                                     ce_effect.small_cell.transform.position.y,
                                                     this.transform.position.z + 0.11f
                                       );
+        ce_effect.small_cell.transform.position = pos_effect_cell_small;
         ce_effect.small_cell.gameObject.SetActive(true);
 
     }

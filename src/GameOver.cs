@@ -54,8 +54,7 @@ public class GameOver : MonoBehaviour
         set
         {
             numScore = value;
-            // The text shows one more than the stored value, so a value of 9 displays "10".
-            Txtscore.text = (numScore + 1).ToString();
+            Txtscore.text = numScore.ToString();
         }
     }
 
@@ -69,7 +68,7 @@ public class GameOver : MonoBehaviour
         set
         {
             numBest = value;
-            TxtHigh.text = (numBest + 1).ToString();
+            TxtHigh.text = numBest.ToString();
         }
     }
 

@@ -142,8 +142,7 @@ public class LeaderBoard : MonoBehaviour
             loadingObject.SetActive(false);
             Frame.gameObject.SetActive(true);
             Frame.DOAnchorPosY(0, 0.7f).SetEase(Ease.OutBack);
-            // The value passed is one above the stored best.
-            RequestSuccess(www.text, score + 1);
+            RequestSuccess(www.text, score);
         }
     }
 
@@ -187,7 +186,6 @@ public class LeaderBoard : MonoBehaviour
         {
             limit = preLst.Count;
         }
-        // Rows past the limit keep whatever they showed before.
         for (int i = 0; i < limit; i++)
         {
             JSONNode item = preLst[i];
@@ -198,6 +196,10 @@ public class LeaderBoard : MonoBehaviour
             hiScores[i].setName(preplayerName);
             hiScores[i].setScore(prescore);
             hiScores[i].setAvt(preavt);
+        }
+        for (int i = limit; i < hiScores.Length - 1; i++)
+        {
+            hiScores[i].gameObject.SetActive(false);
         }
     }
 

@@ -31,6 +31,7 @@ public class GameScreenTests : GameTest
     {
         string[] board = (string[])Empty.Clone();
         board[0] = "#.......";
+        PlayerPrefs.SetInt("BEST", 3);
         BlockLayer bl = Resume(board, 0, (-2, 7), (0, 0));
         BlockNew bar = bl.blocks[0];
         Drag(0, 0, 6);
@@ -39,10 +40,15 @@ public class GameScreenTests : GameTest
         Assert.Equal(2, bl.blocks.Count);
         Assert.Equal(new Vector3(-2, bar.pos_y, -2).ToString(), bar.transform.position.ToString());
         Drag(0, 1, 0);
-        Host.Run(1);
+        Host.Run(0.3f);
+        // The best counts up from the old best, and both labels end on the score.
+        Assert.Equal("3", Text("TxtHighScore"));
+        Host.Run(2);
         Assert.Equal(new[] { "#.......", "####...." }, Rows(Board()).Take(2));
         Assert.Single(bl.blocks);
         Assert.Equal(4, PlayerPrefs.GetInt("Score_cur"));
+        Assert.Equal("4", Text("Txtscore"));
+        Assert.Equal("4", Text("TxtHighScore"));
     }
 
     [Fact]
@@ -87,8 +93,7 @@ public class GameScreenTests : GameTest
         Assert.False(PlayerPrefs.HasKey("Score_cur"));
         Host.Run(7);
         Assert.False(Active("highScoreUI"));
-        // The score screen shows the counted value plus one.
-        Assert.Equal("102", GameObject.Find("txtScore").GetComponent<TextMesh>().text);
+        Assert.Equal("101", GameObject.Find("txtScore").GetComponent<TextMesh>().text);
         string name = PlayerPrefs.GetString("Name");
         Assert.Contains(Enumerable.Range(0, 4), i => GameObject.Find("nameRanks" + i).GetComponent<TextMesh>().text == name);
     }
@@ -118,6 +123,10 @@ public class GameScreenTests : GameTest
         string board = Board();
         string hand = string.Join(",", BlockLayer.instance.blocks.Select(b => b.pos_x + ":" + b.id));
         int score = PlayerPrefs.GetInt("Score_cur");
+        // Each save reaches the disk whole, so a killed app also resumes this board.
+        string map = PlayerPrefs.GetString("MapData");
+        PlayerPrefs.UseFile(prefsFile);
+        Assert.Equal(map, PlayerPrefs.GetString("MapData"));
         Host.Quit();
 
         Host.Reset();
@@ -236,7 +245,7 @@ public class GameScreenTests : GameTest
         Host.Run(10);
         Assert.Equal(bl.txtScore.GetComponent<TextMesh>().text, bl.gameOverPanel.Txtscore.text);
         Assert.Equal(bl.txtHighScore.GetComponent<TextMesh>().text, bl.gameOverPanel.TxtHigh.text);
-        Assert.Equal("102", bl.gameOverPanel.TxtHigh.text);
+        Assert.Equal("101", bl.gameOverPanel.TxtHigh.text);
         Assert.True(Active("rate"));
         Click("RateStore");
         Assert.Equal(1, PlayerPrefs.GetInt("ClickRate"));

@@ -62,6 +62,7 @@ public class HomeTests : GameTest
         Host.Run(0.5f);
         int rank = Rank(SystemInfo.deviceUniqueIdentifier, 0, "x").GetProperty("current_position").GetInt32();
         Assert.Equal("#" + rank, Text("txtStt4"));
+        Assert.Equal("0", Text("txtScore4"));
         Click("Rename");
         Player.Type("Home Name");
         Click("OK");
