@@ -851,6 +851,7 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
                             best = m_score;
                             SoundManager.PlaySound("newbest");
                         }
+                        dataServer.Request(1);
 
                         for (int i = 0; i < Data.col_row; i++)
                         {
@@ -874,7 +875,6 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
                 });
             });
         });
-        dataServer.Request(1);
     }
     public AudioSource bgSaveMe;
     private bool isOffBgMusic;

@@ -95,6 +95,7 @@ public class GameScreenTests : GameTest
         Assert.False(Active("highScoreUI"));
         Assert.Equal("101", GameObject.Find("txtScore").GetComponent<TextMesh>().text);
         string name = PlayerPrefs.GetString("Name");
+        Assert.Equal(101, Rank(SystemInfo.deviceUniqueIdentifier, 0, name).GetProperty("score").GetInt32());
         Assert.Contains(Enumerable.Range(0, 4), i => GameObject.Find("nameRanks" + i).GetComponent<TextMesh>().text == name);
     }
 
