@@ -128,10 +128,7 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
         leaderBoard.addLeaderBoardListener(this);
         gameOverPanel.addGameOverListener(this);
         blocks = new List<BlockNew>();
-        // This array is replaced on the next line by the one create_cells returns.
-        cells = new Cell[Data.col_row, Data.col_row];
         cells = create_cells(Data.col_row, transform);
-        effects = new Cell[Data.col_row, Data.col_row];
         effects = create_cells(Data.col_row, effect_objs.transform);
         allow_have_id_seven = false;
         list_sugget_cells = new List<GameObject>();
@@ -219,7 +216,7 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
                 cell_script.id_image_cell = id;
                 cell_script.x_matrix = i;
                 // The boolean is true for every row except the last one, row 7.
-                cell_script.SetSmallCell(cells_small_x[j], cells_small_y[i], sprites_cell_small[id], cells_delta_sacle[j], cells_small_shadown_posx[j], i < 7 ? true : false, id);
+                cell_script.SetSmallCell(cells_small_x[j], cells_small_y[i], sprites_cell_small[id], cells_delta_sacle[j], cells_small_shadown_posx[j], i < 7, id);
                 new_cells[i, j] = cell_script;
                 // Cells start hidden; an active GameObject is what marks a cell as filled all over
                 // this class.
@@ -256,7 +253,6 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
     /// </summary>
     public void SpawnBlocks()
     {
-        count_block = 3;
         count_block = 3;
 
         float[] y_s = new float[] { -2f, 0, 2f };
@@ -522,10 +518,6 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
     /// </summary>
     public void Block_Up()
     {
-        // This vector stays zero; with an empty shadow list the division gives NaN, which is never
-        // used.
-        Vector3 poA = Vector3.zero;
-        poA /= listpointsShadow.Count;
         AddScore(listpointsShadow.Count);
         Vector3 po = Vector3.zero;
         int i = 0;
@@ -718,7 +710,6 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
     void EatCells(Vector3 po)
     {
         int count = 0;
-        Vector3 pos = Vector3.zero;
         for (int i = 0; i < Data.col_row; i++)
         {
             for (int j = 0; j < Data.col_row; j++)
@@ -727,12 +718,9 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
                 {
                     count++;
                     cells[i, j].Eat(i, j);
-                    pos += cells[i, j].gameObject.transform.position;
                 }
             }
         }
-        // With nothing marked, count is 0 and this gives NaN, but pos is not used afterwards.
-        pos /= count;
         // Moves the effect half a unit inwards near the board edges so it stays on screen.
         if (po.x < -3)
         {
@@ -785,7 +773,7 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
 
     void EFTXT(Vector2 pos, int score)
     {
-        LabelGui obj = Instantiate(textGUIPrefabs) as LabelGui;
+        LabelGui obj = Instantiate(textGUIPrefabs);
         obj.setText(score.ToString());
         obj.Build();
         obj.transform.position = new Vector3(pos.x, pos.y - 0.15f, -2);
@@ -1158,7 +1146,7 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
                 DownTitleTop(id_action);
                 lid.SetActive(false);
                 boardGame.transform.DOScale(new Vector3(1, 1, 1), 0.5f).SetDelay(0.2f);
-                transform.transform.DOScale(new Vector3(1, 1, 1), 0.5f).SetDelay(0.2f).OnComplete(() =>
+                transform.DOScale(new Vector3(1, 1, 1), 0.5f).SetDelay(0.2f).OnComplete(() =>
                 {
                     if (id_action == 0)
                     {

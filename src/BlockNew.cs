@@ -157,18 +157,18 @@ public class BlockNew : MonoBehaviour
             {
                 list_trans.Sort((Transform trans_pre, Transform trans_next) =>
                 {
-                    int x = 0; x = trans_pre.position.x.CompareTo(trans_next.position.x);
+                    int x = trans_pre.position.x.CompareTo(trans_next.position.x);
                     if (x != 0) return -x;
-                    return trans_next.position.y.CompareTo(trans_pre.transform.position.y);
+                    return trans_next.position.y.CompareTo(trans_pre.position.y);
                 });
             }
             else
             {
                 list_trans.Sort((Transform trans_pre, Transform trans_next) =>
                 {
-                    int x = 0; x = trans_pre.position.x.CompareTo(trans_next.position.x);
+                    int x = trans_pre.position.x.CompareTo(trans_next.position.x);
                     if (x != 0) return x;
-                    return trans_next.position.y.CompareTo(trans_pre.transform.position.y);
+                    return trans_next.position.y.CompareTo(trans_pre.position.y);
                 });
             }
             list_trans[i].localPosition = new Vector3(list_trans[i].localPosition.x, list_trans[i].localPosition.y, 0);
@@ -427,9 +427,9 @@ public class BlockNew : MonoBehaviour
 
             spriteRenderersSmallCell[i].transform.localPosition = position_res;
             spriteRenderersSmallCell[i].transform.localScale = scale_res;
-            trans[i].transform.position = new Vector3(trans[i].transform.position.x,
-                                                         trans[i].transform.position.y,
-                                                         BlockLayer.instance.cells[index_i, index_j].transform.position.z - 2.5f + delta_pos_y);
+            trans[i].position = new Vector3(trans[i].position.x,
+                                            trans[i].position.y,
+                                            BlockLayer.instance.cells[index_i, index_j].transform.position.z - 2.5f + delta_pos_y);
         }
     }
 
@@ -453,7 +453,6 @@ public class BlockNew : MonoBehaviour
         bool check_is_enable_add_inmatrix = true;
         for (int k = 0; k < trans.Length; k++)
         {
-            Vector3 pos = trans[k].position;
             check_is_enable_add_inmatrix = check_cell_enable_add_inmatrix(k, i, j);
             if (!check_is_enable_add_inmatrix) { break; }
         }
@@ -506,11 +505,9 @@ public class BlockNew : MonoBehaviour
         bool check_is_enable_add_inmatrix = true;
         for (int k = 0; k < trans.Length; k++)
         {
-            Vector3 pos = trans[k].position;
             check_is_enable_add_inmatrix = check_cell_enable_add_inmatrix(k, i, j);
             if (!check_is_enable_add_inmatrix) { break; }
-            BPoint temp = change_localmaxtrix_to_worldmatrix(k, i, j);
-            points.Add(temp);
+            points.Add(change_localmaxtrix_to_worldmatrix(k, i, j));
         }
         if (check_is_enable_add_inmatrix)
         {

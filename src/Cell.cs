@@ -70,7 +70,7 @@ public class Cell : MonoBehaviour
         // The start is staggered by row: row 3 begins after 0.3 s, then fades over a random 1 to 6
         // s. Using .material gives each renderer its own material instance, so the fade does not
         // reach other cells.
-        DOVirtual.DelayedCall((float)id * 0.1f, () =>
+        DOVirtual.DelayedCall(id * 0.1f, () =>
         {
             float duration = Random.Range(1f, 6f);
             spriteRenderer.material.DOColor(Color.clear, duration);

@@ -15,7 +15,7 @@ public class ControllingCameraAspectScript : MonoBehaviour
 
         float targetAspect = targetWidth / targetHeight;
 
-        float windowAspect = (float)Screen.width / (float)Screen.height;
+        float windowAspect = (float)Screen.width / Screen.height;
         float scaleHeight = windowAspect / targetAspect;
 
         Camera camera = GetComponent<Camera>();

@@ -72,8 +72,7 @@ public class DataServer : MonoBehaviour
             // Cập nhật rank of player
             BlockLayer.instance.txtPosSever.text = "#" + Data.positionServer.ToString();
             // Lấy 4 thằng xung quanh
-            var node1 = JSONNode.Parse(text);
-            var nodeChild = node1["around_player"];
+            var nodeChild = node["around_player"];
             // Entries of around_player are passed in order, with their index as the row.
             for (int i = 0; i < nodeChild.Count; i++)
             {

@@ -17,7 +17,7 @@ public class Notice : MonoBehaviour, EvmeTo.PKButton.IPKButtonListener
     /// </summary>
     public static void show()
     {
-        GameObject gameObject = (GameObject)Instantiate(Resources.Load<GameObject>("Notice"));
+        Instantiate(Resources.Load<GameObject>("Notice"));
     }
 
     public void PKButton_Clicked(int buttonIndex)

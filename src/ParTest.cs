@@ -20,7 +20,7 @@ public class ParTest : MonoBehaviour
     void OnParticleCollision(GameObject other)
     {
         // Fills collisionEvents with this hit's events, reusing the list created in Start.
-        int numCollisionEvents = part.GetCollisionEvents(other, collisionEvents);
+        part.GetCollisionEvents(other, collisionEvents);
 
         ParticleSystem.CollisionModule sm = part.collision;
         sm.enabled = false;
