@@ -60,10 +60,6 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
     int hi_score;
     public LeaderBoard leaderBoard;
     public GameOver gameOverPanel;
-    /// <summary>
-    /// Keeps only the first BlockLayer as the shared instance; a later copy destroys its own
-    /// GameObject but still runs the rest of Awake in that frame.
-    /// </summary>
     public BInputField bInputField;
     public SelectAvatar selectAvatar;
     public DataServer dataServer;
@@ -79,6 +75,10 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
     public SpriteRenderer image_button_sound;
     public SpriteRenderer image_button_music;
 
+    /// <summary>
+    /// Keeps only the first BlockLayer as the shared instance; a later copy destroys its own
+    /// GameObject but still runs the rest of Awake in that frame.
+    /// </summary>
     private void Awake()
     {
         if (!instance)
@@ -130,7 +130,7 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
         blocks = new List<BlockNew>();
         cells = create_cells(Data.col_row, transform);
         effects = create_cells(Data.col_row, effect_objs.transform);
-        allow_have_id_seven = false;
+        allow_have_id_three = false;
         list_sugget_cells = new List<GameObject>();
         is_view_video = false;
         // On a replay the loading bar and lid animation are skipped and the board is placed at
@@ -181,7 +181,7 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
 
     bool is_view_video;
 
-    bool allow_have_id_seven = false;
+    bool allow_have_id_three = false;
 
     List<GameObject> list_sugget_cells;
 
@@ -259,11 +259,11 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
         bool flag_check = false;
         // The permission for piece id 3 flips on every deal, so at most every other hand can offer
         // one, unless one is already drawn in this hand.
-        allow_have_id_seven = !allow_have_id_seven;
+        allow_have_id_three = !allow_have_id_three;
         for (int i = 0; i < count_block; i++)
         {
             int id_tem = 0;
-            if (allow_have_id_seven)
+            if (allow_have_id_three)
             {
                 do
                 {
@@ -300,14 +300,14 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
                         id_tem = Random.Range(0, 14);
                     }
                 }
-                while (id_tem == 3 && !allow_have_id_seven);
+                while (id_tem == 3 && !allow_have_id_three);
             }
             // Once id 3 is drawn, the rest of this hand may also draw it, and the permission
             // carries into the next call, where the flip clears it again.
             if(id_tem == 3)
             {
                 flag_check = true;
-                allow_have_id_seven = true;
+                allow_have_id_three = true;
             }
             // A value other than -1 in the inspector forces every dealt piece to that id; the
             // default 0 forces id 0.
@@ -622,9 +622,9 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
     void CreateBlock(int id, float posx)
     {
         string tag = "Block" + id;
-        GameObject score_obj = ObjectPool.instance.GetObjectForType(tag, false);
+        GameObject block_obj = ObjectPool.instance.GetObjectForType(tag, false);
 
-        score_obj.transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
+        block_obj.transform.localScale = new Vector3(Data.scale_bottom, Data.scale_bottom, Data.scale_bottom);
         int p = 0;
         // Exact float comparisons work here because posx is only ever -2, 0 or 2, either dealt or
         // read back from the save.
@@ -640,12 +640,12 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
         {
             p = 2;
         }
-        BlockNew bnew = score_obj.GetComponent<BlockNew>();
-        score_obj.transform.position = new Vector3(posx + 7, bnew.pos_y, -2);
+        BlockNew bnew = block_obj.GetComponent<BlockNew>();
+        block_obj.transform.position = new Vector3(posx + 7, bnew.pos_y, -2);
         bnew.set_child_layer(p);
         blocks.Add(bnew);
         bnew.pos_x = posx;
-        score_obj.transform.DOMoveX(posx, 0.3f);
+        block_obj.transform.DOMoveX(posx, 0.3f);
     }
 
     /// <summary>
@@ -1054,18 +1054,18 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
                 if (cells[i, j].gameObject.activeSelf == true)
                 {
                     int index = -1;
-                    float tam = 0;
+                    float scale_y = 0;
                     if (cells[i - 1, j].gameObject.activeSelf)
                     {
                         index = cells[i, j].id_image_cell - (12 + (i - 5) * 8);
-                        tam = -1;
+                        scale_y = -1;
                     }
                     else
                     {
                         index = cells[i, j].id_image_cell;
-                        tam = 1;
+                        scale_y = 1;
                     }
-                    cells[i, j].SetSmallCell(sprites_cell_small[index], tam, index);
+                    cells[i, j].SetSmallCell(sprites_cell_small[index], scale_y, index);
                 }
             }
         }
@@ -1271,25 +1271,25 @@ public class BlockLayer : MonoBehaviour, BInputField.IBInputFieldListener, Leade
     /// </summary>
     void DownTitleTop(int idAction)
     {
-        int tem = 0;
+        int id_title = 0;
     
 
         if (idAction <= 2)
         {
-            tem = idAction;
+            id_title = idAction;
         }
         else
         {
             if (idAction == 4 || idAction == 5)
             {
-                tem = 0;
+                id_title = 0;
             }
         }
         for (int i = 0; i < topTitles.Length; i++)
         {
             topTitles[i].SetActive(false);
         }
-        topTitles[tem].SetActive(true);
+        topTitles[id_title].SetActive(true);
 
         topTitle.rectTransform.DOAnchorPosY(-50, 0.5f).SetEase(Ease.OutBounce);
     }

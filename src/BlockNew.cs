@@ -299,13 +299,13 @@ public class BlockNew : MonoBehaviour
                 pos_finish.y /= BlockLayer.instance.listpointsShadow.Count;
                 // Tween time is a third of the travel distance, with a floor of 0.15 s. For
                 // example, 0.9 units gives 0.3 s and 0.3 units gives 0.15 s.
-                float distance = Vector3.Distance(transform.position, new Vector3(pos_finish.x, pos_finish.y, transform.position.z)) / 3f;
-                if (distance < 0.15f)
+                float duration = Vector3.Distance(transform.position, new Vector3(pos_finish.x, pos_finish.y, transform.position.z)) / 3f;
+                if (duration < 0.15f)
                 {
-                    distance = 0.15f;
+                    duration = 0.15f;
                 }
-                transform.DOScale(new Vector3(1, 1, 1), distance);
-                transform.DOMove(new Vector3(pos_finish.x, pos_finish.y, -2), distance).OnComplete(() =>
+                transform.DOScale(new Vector3(1, 1, 1), duration);
+                transform.DOMove(new Vector3(pos_finish.x, pos_finish.y, -2), duration).OnComplete(() =>
                 {
                     // Cells are filled before CheckEat so a completed line counts them. The piece
                     // is removed before the count check so a new set spawns once the tray is
