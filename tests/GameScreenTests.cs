@@ -4,7 +4,7 @@ using DG.Tweening;
 using UnityEngine;
 using Xunit;
 
-// One test a GameScreen job, played through the scene that the host builds.
+// The GameScreen scene, played through the scene that the host builds.
 public class GameScreenTests : GameTest
 {
     static readonly string[] Empty = Enumerable.Repeat("........", 8).ToArray();

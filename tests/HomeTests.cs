@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// One test a job of the Home scene and of the parts that any scene uses.
+// The Home scene and the parts that any scene uses.
 public class HomeTests : GameTest
 {
     [Fact]

@@ -6,7 +6,7 @@ using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
-// The rules and error paths that the jobs rest on.
+// The rules and error paths that the game rests on.
 public class RuleTests : GameTest
 {
     static readonly string[] Empty = Enumerable.Repeat("........", 8).ToArray();
