@@ -37,7 +37,7 @@ public class ObjectPool : MonoBehaviour
         {
             if (objectPrefabs[i].name == objectType)
             {
-                GameObject obj = (GameObject)Instantiate(objectPrefabs[i]);
+                GameObject obj = Instantiate(objectPrefabs[i]);
                 obj.name = objectType;
                 return obj;
             }
